@@ -17,7 +17,7 @@ namespace LFTTestExportTool
         {
             // Exactly one argument is accepted; a second argument is rejected as well, even though
             // only the first is ever used.
-            if (args == null || args.Length == 0 || args.Length > 2)
+            if (args == null || args.Length == 0 || args.Length > 1)
             {
                 if (args == null || args.Length == 0)
                 {
