@@ -22,6 +22,9 @@ namespace LFTTestExportTool.Tests
         /// </summary>
         private static readonly string SampleXml = Path.ChangeExtension(SampleDll, "xml");
 
+        /// <summary>
+        /// Exports each test method of the sample with its class, and the ALM test's parameters.
+        /// </summary>
         [Fact]
         public void ExportsTheSampleTestsBesideTheDll()
         {
@@ -40,6 +43,9 @@ namespace LFTTestExportTool.Tests
             Assert.Null(tests["LogsOut"].Element("InputParameters"));
         }
 
+        /// <summary>
+        /// A second export says that it replaced the previous file.
+        /// </summary>
         [Fact]
         public void SecondRunSaysItReplacedTheFile()
         {
@@ -48,6 +54,9 @@ namespace LFTTestExportTool.Tests
             Assert.Contains("It replaced the previous version of this file.", Run(SampleDll));
         }
 
+        /// <summary>
+        /// A missing file and a file that is no DLL are refused with their messages.
+        /// </summary>
         [Fact]
         public void RejectsAMissingFileAndAFileThatIsNoDll()
         {
@@ -65,6 +74,9 @@ namespace LFTTestExportTool.Tests
             }
         }
 
+        /// <summary>
+        /// A DLL without NUnit tests gets the not-generated message and no XML file.
+        /// </summary>
         [Fact]
         public void WritesNoXmlForADllWithoutNUnitTests()
         {
@@ -74,6 +86,9 @@ namespace LFTTestExportTool.Tests
             Assert.False(File.Exists(Path.ChangeExtension(dll, "xml")));
         }
 
+        /// <summary>
+        /// No argument, or more than one, prints its message and the usage line and exports nothing.
+        /// </summary>
         [Fact]
         public void WrongArgumentCountsPrintTheUsage()
         {
