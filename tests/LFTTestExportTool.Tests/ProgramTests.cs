@@ -30,7 +30,9 @@ namespace LFTTestExportTool.Tests
         {
             File.Delete(SampleXml);
 
-            Assert.Contains("was created successfully.", Run(SampleDll));
+            string created = Run(SampleDll);
+            Assert.Contains("was created successfully.", created);
+            Assert.DoesNotContain("replaced", created);
 
             XElement project = XDocument.Load(SampleXml).Root.Element("Project");
             Assert.Equal("SampleTests.dll", (string)project.Attribute("OutputFile"));
