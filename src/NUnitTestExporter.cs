@@ -33,11 +33,10 @@ namespace LFTTestExportTool
                 Assembly assembly = Assembly.LoadFrom(filePath);
                 // Types that fail to load are dropped rather than aborting the export, so a partly
                 // loadable library still yields the tests it can.
-                IEnumerable<Type> classes = GetLoadableTypes(assembly);
-                List<Type> classInstances = classes.Select(type => type).ToList();
+                List<Type> types = GetLoadableTypes(assembly).ToList();
 
                 // An assembly with no loadable types produces no file at all.
-                if (!classInstances.Any())
+                if (!types.Any())
                 {
                     return false;
                 }
@@ -55,15 +54,14 @@ namespace LFTTestExportTool
 
                     // Every type is scanned, not just public classes; a type with no Test or
                     // TestCaseSource methods simply contributes nothing.
-                    foreach (Type testClass in classInstances)
+                    foreach (Type testClass in types)
                     {
                         IList<Test> tests = GetTestsFromClass(testClass);
                         testDoc.Project.Tests.AddRange(tests);
                     }
 
-                    // Only Tests.Count can be zero here, since both objects were created above;
                     // zero tests means no XML is written and any existing file is left untouched.
-                    if (testDoc.Project == null || testDoc.Project.Tests == null || testDoc.Project.Tests.Count == 0)
+                    if (testDoc.Project.Tests.Count == 0)
                     {
                         return false;
                     }
