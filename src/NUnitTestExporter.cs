@@ -89,32 +89,32 @@ namespace LFTTestExportTool
         /// <summary>
         /// Returns a list of tests from a given class.
         /// </summary>
-        /// <param name="classInstance">The instance of the test class.</param>
+        /// <param name="testClass">The test class.</param>
         /// <returns>A list of test methods for the test class.</returns>
-        private static IList<Test> GetTestsFromClass(Type classInstance)
+        private static IList<Test> GetTestsFromClass(Type testClass)
         {
             List<Test> testMethodsInfo = new List<Test>();
-            string testClassName = classInstance.FullName;
+            string testClassName = testClass.FullName;
 
             // GetMethods returns public instance and static methods, including inherited ones, so
             // a base class's tests are listed under each derived class too.
-            MethodInfo[] testInfo = classInstance.GetMethods();
+            MethodInfo[] testInfo = testClass.GetMethods();
 
             foreach (var method in testInfo)
             {
-                IList<Attribute> allAtrributes = method.GetCustomAttributes().ToList();
+                IList<Attribute> allAttributes = method.GetCustomAttributes().ToList();
                 
                 // Attributes are matched by type name through TypeId rather than by type, so the
                 // tool does not reference a specific NUnit assembly. GetPropValue throws if an
                 // attribute type lacks TypeId or its TypeId lacks Name.
-                Attribute attTest = allAtrributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestAttribute"));
-                Attribute attTestSource = allAtrributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestCaseSourceAttribute"));
+                Attribute attTest = allAttributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestAttribute"));
+                Attribute attTestSource = allAttributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestCaseSourceAttribute"));
                 // A method carrying either attribute is exported once, even if it carries both.
                 if (attTest != null || attTestSource != null)
                 {
                     var methodInstance = new Test { TestMethod = method.Name, FullyQualifiedClassName = testClassName };
-                    GetInputParameters(method, methodInstance, allAtrributes);
-                    GetOuputParameters(method, methodInstance, allAtrributes);
+                    GetInputParameters(method, methodInstance, allAttributes);
+                    GetOutputParameters(method, methodInstance, allAttributes);
 
                     testMethodsInfo.Add(methodInstance);
                 }
@@ -128,12 +128,12 @@ namespace LFTTestExportTool
         /// </summary>
         /// <param name="method">The MethodInfo instance</param>
         /// <param name="methodData">The <see cref="Test"/> instance where the input parameter information will be set.</param>
-        /// <param name="allAtrributes">All the attributes in for the method in the test.</param>
-        private static void GetInputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAtrributes)
+        /// <param name="allAttributes">All the attributes in for the method in the test.</param>
+        private static void GetInputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAttributes)
         {
             // Only the first TestCaseSource attribute is considered; further sources on the same
             // method are ignored.
-            Attribute attTestSource = allAtrributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestCaseSourceAttribute"));
+            Attribute attTestSource = allAttributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("TestCaseSourceAttribute"));
             if (attTestSource != null)
             {
                 // Equals on the constant compares against the boxed value, so a null or non-string
@@ -155,8 +155,8 @@ namespace LFTTestExportTool
                 methodData.InputParameters = new List<Parameter>();
                 foreach (string parameter in parameterList)
                 {
-                    var outputParameterName = new Parameter { Name = parameter };
-                    methodData.InputParameters.Add(outputParameterName);                    
+                    var inputParameter = new Parameter { Name = parameter };
+                    methodData.InputParameters.Add(inputParameter);                    
                 }
             }
         }
@@ -166,12 +166,12 @@ namespace LFTTestExportTool
         /// </summary>
         /// <param name="method">The currenet <see cref="MethodInfo"/> instance.</param>
         /// <param name="methodData">The <see cref="Test"/> instance where to store the parameter name.</param>
-        /// <param name="allAtrributes">All the attributes for the current method.</param>
-        private static void GetOuputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAtrributes)
+        /// <param name="allAttributes">All the attributes for the current method.</param>
+        private static void GetOutputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAttributes)
         {
             // Unlike the NUnit attributes, this matches a type whose name is exactly
             // OutputParameters, without the Attribute suffix.
-            Attribute attOutput = allAtrributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("OutputParameters"));
+            Attribute attOutput = allAttributes.FirstOrDefault(a => GetPropValue(GetPropValue(a, "TypeId"), "Name").Equals("OutputParameters"));
             if (attOutput != null)
             {
                 // NonPublic is included so the names can be read even when the attribute keeps
