@@ -22,7 +22,7 @@ namespace LFTTestExportTool
         /// </summary>
         /// <param name="filePath">The path to the test assembly.</param>
         /// <param name="xmlFileToGenerate">The name of the XML file to generate.</param>
-        /// <returns>A value indicating if the XML was generated of not.</returns>
+        /// <returns>A value indicating if the XML was generated or not.</returns>
         public static bool Export(string filePath, string xmlFileToGenerate)
         {
             try
@@ -128,7 +128,7 @@ namespace LFTTestExportTool
         /// </summary>
         /// <param name="method">The MethodInfo instance</param>
         /// <param name="methodData">The <see cref="Test"/> instance where the input parameter information will be set.</param>
-        /// <param name="allAttributes">All the attributes in for the method in the test.</param>
+        /// <param name="allAttributes">All the attributes of the test method.</param>
         private static void GetInputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAttributes)
         {
             // Only the first TestCaseSource attribute is considered; further sources on the same
@@ -164,7 +164,7 @@ namespace LFTTestExportTool
         /// <summary>
         /// Get the output parameters names for method tests.
         /// </summary>
-        /// <param name="method">The currenet <see cref="MethodInfo"/> instance.</param>
+        /// <param name="method">The current <see cref="MethodInfo"/> instance.</param>
         /// <param name="methodData">The <see cref="Test"/> instance where to store the parameter name.</param>
         /// <param name="allAttributes">All the attributes for the current method.</param>
         private static void GetOutputParameters(MethodInfo method, Test methodData, IEnumerable<Attribute> allAttributes)

@@ -5,7 +5,7 @@ namespace LFTTestExportTool
     using System.IO;
 
     /// <summary>
-    /// Provides methods to handles command line arguments.
+    /// Provides methods to handle command line arguments.
     /// </summary>
     internal class Program
     {
