@@ -43,16 +43,14 @@ namespace LFTTestExportTool
             // message.
             if (!File.Exists(assemblyFile))
             {
-                string message = string.Format("The file '{0}' was not found.", assemblyFile);
-                Console.WriteLine(message);
+                Console.WriteLine("The file '{0}' was not found.", assemblyFile);
                 return;
             }
 
             // validate that it is a DLL file
             if (!assemblyFile.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
             {
-                string message = string.Format("The file '{0}' is not a valid DLL file.", assemblyFile);
-                Console.WriteLine(message);
+                Console.WriteLine("The file '{0}' is not a valid DLL file.", assemblyFile);
                 return;
             }
 
@@ -68,13 +66,11 @@ namespace LFTTestExportTool
             {
                 if (!overwriteXMLFile)
                 {
-                    string message = string.Format("The '{0}' was created successfully.", xmlOutputFile);
-                    Console.WriteLine(message);
+                    Console.WriteLine("The '{0}' was created successfully.", xmlOutputFile);
                 }
                 else
                 {
-                    string message = string.Format("The '{0}' was created successfully. It replaced the previous version of this file.", xmlOutputFile);
-                    Console.WriteLine(message);
+                    Console.WriteLine("The '{0}' was created successfully. It replaced the previous version of this file.", xmlOutputFile);
                 }
             }
             else
